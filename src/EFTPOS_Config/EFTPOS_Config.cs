@@ -1,16 +1,5 @@
  namespace EFTPOS_Config
 {
-    /// <summary>
-    /// Identity and hardware data of the register that the terminals are linked to.
-    /// </summary>
-    public class ECR_Info
-    {
-       public string SerialNumber { get; set; }
-       public int Max_EFT { get; set; }
-       public ECR_Hardware Hardware { get; set; }
-       public string Model { get; set; }
-    }
-
     public class EFT_POSTerminal
     {
         public int Number { get; set; }

@@ -261,6 +261,8 @@ namespace EFTPOS_Config {
 
 				AddRecent(file);
 			} catch (Exception ex) {
+				// A file that no longer exists leaves the recent list here.
+				AddRecent(file);
 				Program.Err(ex);
 			}
 		}

@@ -1490,7 +1490,7 @@ namespace EvraRia
     {
      // DEVICE_BUSY and timeouts mean the device is still working on the last command, so polling
      // goes on. Any other error is rethrown.
-     if (ex.ErrorCode != ESDError.DEVICE_BUSY)
+     if ((ESDError)ex.ErrorCode != ESDError.DEVICE_BUSY)
      {
       throw ex;
      }
@@ -1611,7 +1611,7 @@ namespace EvraRia
      {
       // Only a closed port or socket ends the retries at once. Every other ESDException during a
       // ping attempt is treated as a miss.
-      if (ex.ErrorCode == ESDError.PORT_NOT_OPEN || ex.ErrorCode == ESDError.SOCKET_NOT_OPEN)
+      if ((ESDError)ex.ErrorCode == ESDError.PORT_NOT_OPEN || (ESDError)ex.ErrorCode == ESDError.SOCKET_NOT_OPEN)
       {
        throw ex;
       }
