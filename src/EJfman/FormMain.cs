@@ -1245,6 +1245,7 @@ namespace EJfman
                     int count = (ei.Hardware == ECR_Hardware.TR_A20_07 || ei.Hardware == ECR_Hardware.TR_A21_27) ? 10 : 3;
 
                     int write = 0;
+                    List<EFT_POSTerminal> checkedRows = new List<EFT_POSTerminal>();
                     for (int r = 0; r < dataGridView1.Rows.Count; r++)
                     {
                         DataGridViewRow dgvr = dataGridView1.Rows[r];
@@ -1269,10 +1270,15 @@ namespace EJfman
                                     check_field(col_acq.HeaderText, eft.ACQ, eft.Number);
                                 }
 
-                                ProgTerminal(fp, eft);
-                                write++;
+                                checkedRows.Add(eft);
                             }
                         }
+                    }
+                    // Every row is checked before the first one is programmed.
+                    foreach (EFT_POSTerminal eft in checkedRows)
+                    {
+                        ProgTerminal(fp, eft);
+                        write++;
                     }
                     if(write > 0)
                     {

@@ -373,7 +373,7 @@ namespace EvraRia
   /// <summary>
   /// Get serial port
   /// </summary>
-  private SerialPort port;
+  public SerialPort port;
 
   /// <summary>
   /// Returns a value indicating the open or closed status of the port

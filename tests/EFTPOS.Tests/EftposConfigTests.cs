@@ -87,8 +87,8 @@ namespace EFTPOS.Tests
 			// Main as the README starts it: its window opens, and no error box.
 			using (var p = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(FormMain).Assembly.Location + "\"") { UseShellExecute = false }))
 			{
-				bool shown = Enumerable.Range(0, 100).Any(i => Windows("EFTPOS Config - NORMA") || !Sleep());
-				bool failed = Windows("Program.main");
+				bool shown = UI.Window("EFTPOS Config - NORMA", 100);
+				bool failed = UI.Window("Program.main", 1);
 				p.Kill();
 				Assert.True(shown && !failed);
 			}
@@ -105,22 +105,6 @@ namespace EFTPOS.Tests
 					UI.Get<Label>(f, "lblVersion").Text, grid.Rows.Count.ToString() });
 				Assert.All(grid.Rows.Cast<DataGridViewRow>(), r => Assert.Equal("", ((EFT_POSTerminal)r.DataBoundItem).DisplayName));
 			}
-		}
-
-		static bool Windows(string title)
-		{
-			using (var p = Process.Start(new ProcessStartInfo("xdotool", "search --name \"^" + title + "$\"") { UseShellExecute = false, RedirectStandardOutput = true }))
-			{
-				bool found = p.StandardOutput.ReadToEnd().Trim().Length > 0;
-				p.WaitForExit();
-				return found;
-			}
-		}
-
-		static bool Sleep()
-		{
-			System.Threading.Thread.Sleep(200);
-			return true;
 		}
 
 		[Fact]

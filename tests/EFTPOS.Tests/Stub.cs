@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 
@@ -19,7 +20,7 @@ namespace EFTPOS.Tests
 		{
 			Port = port;
 			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/EcrStub/bin/Debug/net48/EcrStub.exe");
-			process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1} {2}", exe, port, string.Join(" ", options)))
+			process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1} {2}", exe, port, string.Join(" ", options.Select(o => "\"" + o + "\""))))
 				{ UseShellExecute = false, RedirectStandardOutput = true });
 			process.BeginOutputReadLine();
 			for (int i = 0; i < 100; i++)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -64,6 +65,22 @@ namespace EFTPOS.Tests
 				action();
 			}
 			return texts;
+		}
+
+		/// <summary>
+		/// Whether a window with this title is open on the display, looked for up to tries times.
+		/// </summary>
+		public static bool Window(string title, int tries)
+		{
+			for (int i = 0; i < tries; i++)
+			{
+				if (i > 0) System.Threading.Thread.Sleep(200);
+				using (var p = Process.Start(new ProcessStartInfo("xdotool", "search --name \"^" + title + "$\"") { UseShellExecute = false, RedirectStandardOutput = true }))
+				{
+					if (p.StandardOutput.ReadToEnd().Trim().Length > 0) return true;
+				}
+			}
+			return false;
 		}
 
 		static IEnumerable<Control> All(Control parent)
