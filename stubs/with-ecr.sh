@@ -22,7 +22,7 @@ mono "$here/EcrStub/bin/Debug/net48/EcrStub.exe" --port "$port" ${opts[@]+"${opt
 pids+=($!)
 socat "pty,link=$link,raw,echo=0" "tcp:127.0.0.1:$port,retry=100,interval=0.1" &
 pids+=($!)
-for _ in $(seq 100); do [ -e "$link" ] && break; sleep 0.1; done
+for _ in $(seq 100); do [ -e "$link" ] && (exec 4<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.1; done
 # Holding the pty open keeps socat's link alive while the program opens and closes the port.
 exec 3<"$link"
 LD_PRELOAD="$lib${LD_PRELOAD:+:$LD_PRELOAD}" "$@"
