@@ -69,7 +69,7 @@ namespace EFTPOS.Tests
 			return UI.Answering(DialogResult.OK, () => UI.Call(form, "load_file", path));
 		}
 
-		static void Program(params EFT_POSTerminal[] terminals)
+		static void ProgramSlots(params EFT_POSTerminal[] terminals)
 		{
 			Fp.OpenSerialPortConnection("COM1", 115200);
 			foreach (var t in terminals) ecr_io.ProgramTerminal(t);
@@ -174,10 +174,10 @@ namespace EFTPOS.Tests
 			Assert.Equal(new object[] { "Shop", "10.0.0.1", 2000, true, "111", "MK" }, new object[] { Rows[0].DisplayName, Rows[0].IPAddress, Rows[0].Port, Rows[0].Var2, Rows[0].TID, Rows[0].MasterKey });
 			Assert.True(Rows[1].Middleware);
 			Assert.Equal("007", Rows[1].ACQ);
-			Assert.Equal(xml, Program_ReadRecentFiles()[0]);
+			Assert.Equal(xml, RecentFiles()[0]);
 		}
 
-		static string[] Program_ReadRecentFiles()
+		static string[] RecentFiles()
 		{
 			return (string[])UI.Call(ProgramType, "ReadRecentFiles");
 		}
@@ -185,7 +185,7 @@ namespace EFTPOS.Tests
 		[Fact]
 		public void E6_FromEcrReadsTheSlotsAndStoresPortAndSpeed()
 		{
-			Program(Terminal(1, "First", var2: true), Terminal(2, "Second", middleware: true, acq: "042"), Terminal(5, "Fifth"));
+			ProgramSlots(Terminal(1, "First", var2: true), Terminal(2, "Second", middleware: true, acq: "042"), Terminal(5, "Fifth"));
 			Assert.Empty(Click("downloadToolStripButton_Click"));
 			Assert.Equal("Norma Plus II (DRF00000001)", Status);
 			Assert.Equal(new[] { "First", "Second", "Fifth" }, Rows.Where((r, i) => i != 2 && i != 3).Select(r => r.DisplayName));
@@ -210,7 +210,7 @@ namespace EFTPOS.Tests
 		[Fact]
 		public void E7_ToEcrProgramsTheSelectedRowsWithinTheSlotCount()
 		{
-			Program(Terminal(2, "Old"), Terminal(5, "OldFive"));
+			ProgramSlots(Terminal(2, "Old"), Terminal(5, "OldFive"));
 			Load(File("up.txt", "One\t10.0.0.1\t2001\ttrue\t111\t", "Two\t10.0.0.2\t2002\tfalse\t222\t", "Three\t1\t3\tfalse\t3\t",
 				"Four\t1\t4\tfalse\t4\t", "Five\t1\t5\tfalse\t5\t", "Six\t1\t6\tfalse\t6\t"));
 			Grid.Rows[1].Cells["col_middleware"].Value = true;
@@ -231,7 +231,7 @@ namespace EFTPOS.Tests
 		[Fact]
 		public void E7_ToEcrRefusesBadRowsBeforeAnythingIsSent()
 		{
-			Program(Terminal(1, "Kept"));
+			ProgramSlots(Terminal(1, "Kept"));
 			Load(File("bad.txt", "One/Two\t10.0.0.1\t2001\ttrue\t111\t"));
 			Assert.Equal(new[] { "Upload all data to the ECR?", "Character \"/\" is not allowed (row 1): One/Two" }, Click("uploadToolStripButton_Click"));
 			Fp.OpenSerialPortConnection("COM1", 115200);
@@ -259,7 +259,7 @@ namespace EFTPOS.Tests
 		[Fact]
 		public void E7_CancelledConfirmationSendsNothing()
 		{
-			Program(Terminal(1, "Kept"));
+			ProgramSlots(Terminal(1, "Kept"));
 			Load(File("up.txt", "New\t10.0.0.1\t2001\ttrue\t111\t"));
 			Assert.Single(Click("uploadToolStripButton_Click", DialogResult.No));
 			Fp.OpenSerialPortConnection("COM1", 115200);
@@ -269,7 +269,7 @@ namespace EFTPOS.Tests
 		[Fact]
 		public void E8_DeleteEftEmptiesEverySlotAndReadsTheListBack()
 		{
-			Program(Terminal(1, "A"), Terminal(3, "C", middleware: true, acq: "111"));
+			ProgramSlots(Terminal(1, "A"), Terminal(3, "C", middleware: true, acq: "111"));
 			Assert.Single(Click("deleteToolStripButton_Click"));
 			Assert.All(Rows, r => Assert.True(r.DisplayName == "" && r.IPAddress == "" && r.Port == 0 && !r.Middleware));
 			Assert.Equal(5, Rows.Count);
@@ -331,7 +331,7 @@ namespace EFTPOS.Tests
 		[Fact]
 		public void ProgramTerminal_FlagBitsAndAcqTravelBothWays()
 		{
-			Program(Terminal(1, "V", var2: true), Terminal(2, "M", middleware: true, acq: "555"), Terminal(3, "N", acq: "999"));
+			ProgramSlots(Terminal(1, "V", var2: true), Terminal(2, "M", middleware: true, acq: "555"), Terminal(3, "N", acq: "999"));
 			Fp.OpenSerialPortConnection("COM1", 115200);
 			Assert.Equal("V               /10.0.0.1/2001/1/12345671", Fp.DirectCommand("f/1"));
 			Assert.Equal("M               /10.0.0.2/2002/2/12345672/555", Fp.DirectCommand("f/2"));
