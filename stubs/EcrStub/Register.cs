@@ -77,7 +77,7 @@ namespace EcrStub
 							"0.000", "0.00", "0", "0", "0", "0", "0.00", "0.000", "0.00");
 						return SUCCESS;
 					case "f":
-						return Terminal(f, '/', 1, out data);
+						return Terminal(f, '/', out data);
 					case "P":
 						// number, barcode, name, department, tax, price, max price, stock, options,
 						// quantity option, category
@@ -100,7 +100,7 @@ namespace EcrStub
 						return SUCCESS;
 				}
 				if (command.StartsWith("ZR;") || command.StartsWith("ZP;"))
-					return Terminal(command.Split(';'), ';', 1, out data);
+					return Terminal(command.Split(';'), ';', out data);
 				if (PrintingCommands.Contains(f[0]))
 				{
 					Console.WriteLine("PRINT: " + command);
@@ -121,20 +121,20 @@ namespace EcrStub
 		/// flags, TID and an optional ACQ). The ZR reply starts with the slot number, the f reply
 		/// does not.
 		/// </summary>
-		int Terminal(string[] f, char separator, int first, out string data)
+		int Terminal(string[] f, char separator, out string data)
 		{
 			data = "";
-			int n = f.Length > first ? ParseOr(f[first], 0) : 0;
+			int n = f.Length > 1 ? ParseOr(f[1], 0) : 0;
 			if (n < 1 || n > slots.Length) return FIELD_RANGE_OR_TYPE_CHECK_FAIL;
-			if (f.Length == first + 1)
+			if (f.Length == 2)
 			{
 				string[] s = slots[n - 1] ?? new[] { "", "", "0", "0", "" };
 				data = string.Join(separator.ToString(), s.Where((v, i) => i < 5 || v.Length > 0));
 				if (f[0] == "ZR") data = n + ";" + data;
 				return SUCCESS;
 			}
-			if (f.Length < first + 6 || f.Length > first + 7) return FIELD_RANGE_OR_TYPE_CHECK_FAIL;
-			slots[n - 1] = f.Skip(first + 1).ToArray();
+			if (f.Length < 7 || f.Length > 8) return FIELD_RANGE_OR_TYPE_CHECK_FAIL;
+			slots[n - 1] = f.Skip(2).ToArray();
 			return SUCCESS;
 		}
 
