@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # ECR device stand-in (see README): starts the register stand-in (EcrStub) on 127.0.0.1, links a
 # pty as the serial port COM1 in the working directory to it with socat, and runs the given
-# command with LD_PRELOAD set, so that Mono's SerialPort can open that pty.
+# command with LD_PRELOAD set, so that Mono's SerialPort can open that pty, and with stubs/ first
+# on PATH for the Explorer stand-in.
 # Usage: stubs/with-ecr.sh [EcrStub options, e.g. --serial DRF00000001] -- command [args...]
 # ECR_PORT (8000) and ECR_LINK (COM1) change the TCP port and the link's name.
 set -eu
@@ -25,4 +26,4 @@ pids+=($!)
 for _ in $(seq 100); do [ -e "$link" ] && (exec 4<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.1; done
 # Holding the pty open keeps socat's link alive while the program opens and closes the port.
 exec 3<"$link"
-LD_PRELOAD="$lib${LD_PRELOAD:+:$LD_PRELOAD}" "$@"
+PATH="$here:$PATH" LD_PRELOAD="$lib${LD_PRELOAD:+:$LD_PRELOAD}" "$@"

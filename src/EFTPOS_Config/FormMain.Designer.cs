@@ -297,7 +297,6 @@ namespace EFTPOS_Config {
 			this.col_acq.HeaderText = "ACQ";
 			this.col_acq.MaxInputLength = 3;
 			this.col_acq.Name = "col_acq";
-			this.col_acq.ReadOnly = true;
 			this.col_acq.Width = 80;
 			// 
 			// eFTPOSTerminalBindingSource

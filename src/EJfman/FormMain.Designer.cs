@@ -491,7 +491,6 @@ namespace EJfman
             this.col_acq.HeaderText = "ACQ";
             this.col_acq.MaxInputLength = 3;
             this.col_acq.Name = "col_acq";
-            this.col_acq.ReadOnly = true;
             // 
             // FormMain
             // 

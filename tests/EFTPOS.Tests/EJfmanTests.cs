@@ -240,13 +240,42 @@ namespace EFTPOS.Tests
 		[Fact]
 		public void J8_MiddlewareUnlocksAcq()
 		{
-			var acq = Grid["col_acq", 2];
-			Grid["col_middleware", 2].Value = true;
-			Assert.False(acq.ReadOnly);
+			Row(0, "Mid", "77");
+			var acq = Grid["col_acq", 0];
+			Assert.False(UI.Type(acq, "111"));
+			UI.Tick(Grid["col_middleware", 0], true);
 			Assert.Equal(Color.White, acq.Style.BackColor);
-			Grid["col_middleware", 2].Value = false;
-			Assert.True(acq.ReadOnly);
+			Assert.True(UI.Type(acq, "123"));
+			Assert.Empty(Click("uploadToolStripButton_Click"));
+			Assert.Equal("1;Mid;10.0.0.0;3000;2;77;123", string.Join(";", Slots("COM2")[0].Split(';').Select(f => f.TrimEnd())));
+			UI.Tick(Grid["col_middleware", 0], false);
+			Assert.False(UI.Type(acq, "456"));
 			Assert.Equal(Color.LightGray, acq.Style.BackColor);
+		}
+
+		[Fact]
+		public void J9_StatusLabelAsksExplorerToShowTheOpenedFile()
+		{
+			// A recording Explorer first on PATH: it appends its arguments to explorer.args.
+			string explorer = Path.Combine(dir, "explorer.exe"), record = explorer + ".args", path = Environment.GetEnvironmentVariable("PATH");
+			System.IO.File.WriteAllText(explorer, "#!/bin/sh\necho \"$*\" >> \"$0.args\"\n");
+			Process.Start("chmod", "+x \"" + explorer + "\"").WaitForExit();
+			var label = UI.Get<ToolStripStatusLabel>(form, "toolStripStatusLabel1");
+			Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+			try
+			{
+				UI.Answering(DialogResult.OK, () => UI.Call(form, "load_config", Path.Combine(dir, "missing.txt")));
+				label.PerformClick();
+				string file = File("a.txt", "Shop\t10.0.0.1\t2000\ttrue\t11\t");
+				UI.Call(form, "load_config", file);
+				label.PerformClick();
+				for (int i = 0; i < 50 && !System.IO.File.Exists(record); i++) System.Threading.Thread.Sleep(100);
+				System.Threading.Thread.Sleep(300);
+				Assert.Equal(new[] { "/select," + file }, System.IO.File.ReadAllLines(record));
+			}
+			finally { Environment.SetEnvironmentVariable("PATH", path); }
+			// With the PATH of stubs/with-ecr.sh, the Explorer stand-in answers and the program goes on.
+			label.PerformClick();
 		}
 
 		[Fact]

@@ -280,21 +280,19 @@ namespace EFTPOS.Tests
 		public void E9_MiddlewareUnlocksAcqAndBadValuesAreRefused()
 		{
 			var acq = Grid.Rows[0].Cells["col_acq"];
-			Grid.Rows[0].Cells["col_middleware"].Value = true;
-			Assert.False(acq.ReadOnly);
+			Assert.False(UI.Type(acq, "111"));
+			UI.Tick(Grid.Rows[0].Cells["col_middleware"], true);
 			Assert.Equal(Color.White, acq.Style.BackColor);
-			Grid.Rows[0].Cells["col_middleware"].Value = false;
-			Assert.True(acq.ReadOnly);
+			Assert.True(UI.Type(acq, "456"));
+			Assert.Equal(new[] { "Upload all data to the ECR?" }, Click("uploadToolStripButton_Click"));
+			Fp.OpenSerialPortConnection("COM1", 115200);
+			Assert.Equal("456", ecr_io.ReadTerminal(1).ACQ);
+			UI.Tick(Grid.Rows[0].Cells["col_middleware"], false);
+			Assert.False(UI.Type(acq, "789"));
 			Assert.Equal(Color.LightGray, acq.Style.BackColor);
 
 			Rows[0].Port = 25;
-			var texts = UI.Answering(DialogResult.OK, () =>
-			{
-				Grid.CurrentCell = Grid.Rows[0].Cells["portDataGridViewTextBoxColumn"];
-				Grid.BeginEdit(true);
-				Grid.EditingControl.Text = "abc";
-				Grid.EndEdit();
-			});
+			var texts = UI.Answering(DialogResult.OK, () => UI.Type(Grid.Rows[0].Cells["portDataGridViewTextBoxColumn"], "abc"));
 			Assert.Equal(new[] { "Invalid value of field 'IP Port' (row: 1)" }, texts);
 			Assert.Equal(25, Rows[0].Port);
 		}

@@ -68,6 +68,31 @@ namespace EFTPOS.Tests
 		}
 
 		/// <summary>
+		/// Ticks or unticks a checkbox cell as a click does: the cell becomes current, its value
+		/// changes in the edit and the grid is told that the cell is dirty.
+		/// </summary>
+		public static void Tick(DataGridViewCell cell, bool value)
+		{
+			cell.DataGridView.CurrentCell = cell;
+			cell.DataGridView.BeginEdit(false);
+			((IDataGridViewEditingCell)cell).EditingCellFormattedValue = value;
+			cell.DataGridView.NotifyCurrentCellDirty(true);
+			cell.DataGridView.EndEdit();
+		}
+
+		/// <summary>
+		/// Types the text into the cell as a user does; false when the cell enters no edit mode.
+		/// </summary>
+		public static bool Type(DataGridViewCell cell, string text)
+		{
+			cell.DataGridView.CurrentCell = cell;
+			if (!cell.DataGridView.BeginEdit(true)) return false;
+			cell.DataGridView.EditingControl.Text = text;
+			cell.DataGridView.EndEdit();
+			return true;
+		}
+
+		/// <summary>
 		/// Whether a window with this title is open on the display, looked for up to tries times.
 		/// </summary>
 		public static bool Window(string title, int tries)
