@@ -197,6 +197,7 @@ namespace EFTPOS_Config {
 
 			Brush brushSerieFont = SystemBrushes.ControlText;
 			e.Graphics.DrawString((e.RowIndex + 1).ToString(), grid.DefaultCellStyle.Font, brushSerieFont, rectFSerie, stringFormat);
+			stringFormat.Dispose();
 		}
 		#endregion
 

@@ -226,7 +226,7 @@ namespace EJfman
             Program.fp_serial = "";
             Application.DoEvents();
 
-            if (speedToolStripComboBox.Items.Count != SerialPort.GetPortNames().Length
+            if (portToolStripComboBox.Items.Count != SerialPort.GetPortNames().Length
                 || speedToolStripComboBox.Items.Count == 1)
             {
                 FormInit();
@@ -304,7 +304,7 @@ namespace EJfman
 		{
 			long size = 0L;
 			string[] str;
-			if(file.Length > 22)
+			if(file.Length > 32)
 			{
 				str = file.Substring(0, 32).Split(';');
 				long.TryParse(str[0], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out disk_size);
@@ -1351,6 +1351,7 @@ namespace EJfman
                 RectangleF rc = new RectangleF(e.RowBounds.Location.X, e.RowBounds.Location.Y + (e.RowBounds.Height - sz.Height) / 2, dgv.RowHeadersWidth - 10, sz.Height);
                 Brush b = SystemBrushes.ControlText;
                 e.Graphics.DrawString(rowIdx, dgv.DefaultCellStyle.Font, b, rc, sf);
+                sf.Dispose();
             }
         }
 

@@ -225,7 +225,8 @@ namespace EvraRia
    ClosePort();
    TCPConnection = true;
 
-   OpenSocket(ip, port, password);
+   try { OpenSocket(ip, port, password); }
+   catch { CloseSocket(); throw; }
   }
 
   /// <summary>
@@ -906,10 +907,10 @@ namespace EvraRia
      default: so = "00000000"; break;
     }
 
-    // Price, MaxPrice and stock use the current culture's format, unlike the selling commands,
-    // which force '.' as the decimal separator.
+    // Price, MaxPrice and stock are sent with '.' as the decimal separator, as the selling
+    // commands are.
     DirectCommand(
-        String.Format(
+        String.Format(new NumberFormatInfo() { NumberDecimalSeparator = "." },
           "P/{0}/{1}/{2}/{3}/000/{4}/{5}/{6}/{7}/{8}/{9}",
           p.Number,                       //[1, 600] ({1901 - 1996} - gift card plu)
           fix_len(p.Barcode, 13),
@@ -1490,7 +1491,7 @@ namespace EvraRia
     {
      // DEVICE_BUSY and timeouts mean the device is still working on the last command, so polling
      // goes on. Any other error is rethrown.
-     if ((ESDError)ex.ErrorCode != ESDError.DEVICE_BUSY)
+     if ((ESDError)ex.ErrorCode != ESDError.DEVICE_BUSY && (ESDError)ex.ErrorCode != ESDError.TIMEOUT)
      {
       throw ex;
      }
@@ -1532,13 +1533,18 @@ namespace EvraRia
   /// <returns>0 - Success, 1 - Communication Error, 2 - Port not open, 4 - Time Out</returns>
   public ESDError Ping(bool throw_ex, int ping_retries)
   {
-   // Temporarily swaps the instance-wide retry count. An exception from Ping(throw_ex) skips the
-   // restore, so retries would stay at ping_retries.
+   // Temporarily swaps the instance-wide retry count, and restores it even when Ping(throw_ex)
+   // throws.
    int r = retries;
    retries = ping_retries;
-   ESDError rv = Ping(throw_ex);
-   retries = r;
-   return rv;
+   try
+   {
+    return Ping(throw_ex);
+   }
+   finally
+   {
+    retries = r;
+   }
   }
 
    /// <summary>
@@ -1615,6 +1621,10 @@ namespace EvraRia
       {
        throw ex;
       }
+     }
+     catch (TimeoutException)
+     {
+      // The serial port's own read timeout is a miss too.
      }
 
      SetTimeout(defaultTimeout);

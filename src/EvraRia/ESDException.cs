@@ -162,11 +162,11 @@ namespace EvraRia
         }
 
         /// <summary>
-        /// Returns null when the single-argument constructor was used.
+        /// Returns this exception itself when the single-argument constructor was used.
         /// </summary>
         public override System.Exception GetBaseException()
         {
-            return base_exception;
+            return base_exception ?? this;
         }
 
         private string get_error_message(int error_code)

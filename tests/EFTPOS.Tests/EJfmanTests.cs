@@ -279,6 +279,13 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
+		public void AddNode_AnEntryOrErrorOfUnder33CharactersIsOneNode()
+		{
+			UI.Call(form, "add_node", "The serial port is not open.");
+			Assert.Equal("The serial port is not open.", UI.Get<TreeView>(form, "treeView1").Nodes[0].FirstNode.Text);
+		}
+
+		[Fact]
 		public void Row2eft_MasterKeyOnlyWithThirtyTwoCharactersAndAVisibleColumn()
 		{
 			Func<string, string> mk = key =>

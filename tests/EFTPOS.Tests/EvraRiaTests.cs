@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -36,6 +39,28 @@ namespace EFTPOS.Tests
 			return sent;
 		}
 
+		/// <summary>
+		/// A register that acknowledges every ENQ but those numbered in silent (from 0), as one still
+		/// busy printing leaves them. Returns its TCP port.
+		/// </summary>
+		static int SlowRegister(params int[] silent)
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			new Thread(() =>
+			{
+				using (var peer = listener.AcceptTcpClient())
+				using (var s = peer.GetStream())
+				{
+					int b, enq = 0;
+					while ((b = s.ReadByte()) != -1)
+						if (b == 0x05 && !silent.Contains(enq++)) s.WriteByte(0x06);
+				}
+				listener.Stop();
+			}) { IsBackground = true }.Start();
+			return ((IPEndPoint)listener.LocalEndpoint).Port;
+		}
+
 		[Fact]
 		public void L1_ConnectBySerialAndTcpPingAndFindDevice()
 		{
@@ -61,6 +86,32 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
+		public void L1_PingAndWaitOutlastASlowRegister()
+		{
+			// Over serial (a pty linked to the register by socat), the port's own read timeout is a
+			// miss that the next try makes good, and the read timeout is restored.
+			File.Delete("COM9");
+			using (var socat = Process.Start(new ProcessStartInfo("socat", string.Format("pty,link=COM9,raw,echo=0 tcp:127.0.0.1:{0}", SlowRegister(0))) { UseShellExecute = false }))
+			using (ESD ecr = new ESD())
+			{
+				for (int i = 0; i < 100 && !File.Exists("COM9"); i++) Thread.Sleep(100);
+				ecr.OpenSerialPortConnection("COM9", 115200);
+				int timeout = ecr.port.ReadTimeout;
+				Assert.Equal(ESDError.SUCCESS, ecr.Ping(false));
+				Assert.Equal(timeout, ecr.port.ReadTimeout);
+				ecr.CloseConnection();
+				socat.Kill();
+			}
+			// Over TCP, pings that time out are polled on.
+			using (ESD ecr = new ESD())
+			{
+				ecr.OpenTCPConnection("127.0.0.1", SlowRegister(2, 3), "");
+				ecr.retries = 1;
+				ecr.wait_response();
+			}
+		}
+
+		[Fact]
 		public void L1_TcpPasswordHandshake()
 		{
 			using (var stub = new Stub(8132, "--password", "secret"))
@@ -69,6 +120,13 @@ namespace EFTPOS.Tests
 					Assert.Equal("DRF00000001", ecr.ReadSerialNumber());
 				Assert.Equal("Wrong connection password.", Assert.Throws<Exception>(() => Tcp(stub, "guess")).Message);
 				Assert.Equal("Please enter a password!", Assert.Throws<Exception>(() => Tcp(stub)).Message);
+				using (ESD ecr = new ESD())
+				{
+					// A failed handshake closes the socket, so the same call tries it again.
+					for (int i = 0; i < 2; i++)
+						Assert.Equal("Wrong connection password.", Assert.Throws<Exception>(() => ecr.OpenTCPConnection("127.0.0.1", stub.Port, "guess")).Message);
+					Assert.False(ecr.ConnectionOpened());
+				}
 			}
 		}
 
@@ -108,6 +166,14 @@ namespace EFTPOS.Tests
 					new object[] { plu.Number, plu.Name, plu.Price, plu.Barcode, plu.OptionUserPrice, plu.OptionQuantity, plu.Department, plu.Category, plu.QuantityInStock });
 				ecr.ProgPLU(13, "MILK", 1m, "", OptionPLUUserPrice.Allowed, OptionPLUQuantity.No_count, 1, 0, 0m);
 				Assert.Equal(OptionPLUUserPrice.Allowed, ecr.ReadPLU(13).OptionUserPrice);
+				CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				try
+				{
+					ecr.ProgPLU(14, "SUGAR", 2.50m, "", OptionPLUUserPrice.Forbidden, OptionPLUQuantity.No_count, 1, 0, 7.5m);
+					Assert.Equal(new[] { 2.50m, 7.5m }, new[] { ecr.ReadPLU(14).Price, ecr.ReadPLU(14).QuantityInStock });
+				}
+				finally { Thread.CurrentThread.CurrentCulture = culture; }
 
 				ecr.ProgCustomer(7, "ACME", "Trade", "Athens A", "John", "123456789", "Main St 1", "");
 				CustomerRes c = ecr.ReadCustomer(7);
@@ -193,6 +259,7 @@ namespace EFTPOS.Tests
 				Assert.Equal(new object[] { 7, "Error # 7 (0x07)\nThe PLU code doesn’t exist" }, new object[] { e.ErrorCode, e.Message });
 				e = Assert.Throws<ESDException>(() => ecr.ReadCustomer(998));
 				Assert.Equal("Error # 152 (0x98)\nThe Client Code does not exist", e.Message);
+				Assert.Same(e, e.GetBaseException());
 				Assert.Equal(ESDError.SUCCESS, ecr.Ping(false));
 			}
 			Assert.Equal("Error # 50 (0x32)\nUndefined", new ESDException((ESDError)50).Message);

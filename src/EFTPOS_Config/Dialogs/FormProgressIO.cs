@@ -163,6 +163,8 @@ namespace EFTPOS_Config.Dialogs
 			parent.Show(main);
 			DialogResult res = this.ShowDialog(parent);
 			parent.Close();
+			main.Move -= parent.AdjustPosition;
+			main.SizeChanged -= parent.AdjustPosition;
 			if (g_Error != null) throw g_Error;
 			return res;
 		}
