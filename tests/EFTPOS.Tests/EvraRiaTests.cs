@@ -99,7 +99,6 @@ namespace EFTPOS.Tests
 				int timeout = ecr.port.ReadTimeout;
 				Assert.Equal(ESDError.SUCCESS, ecr.Ping(false));
 				Assert.Equal(timeout, ecr.port.ReadTimeout);
-				ecr.CloseConnection();
 				socat.Kill();
 			}
 			// Over TCP, pings that time out are polled on.
