@@ -170,7 +170,8 @@ namespace EFTPOS.Tests
 				try
 				{
 					ecr.ProgPLU(14, "SUGAR", 2.50m, "", OptionPLUUserPrice.Forbidden, OptionPLUQuantity.No_count, 1, 0, 7.5m);
-					Assert.Equal(new[] { 2.50m, 7.5m }, new[] { ecr.ReadPLU(14).Price, ecr.ReadPLU(14).QuantityInStock });
+					PLURes sugar = ecr.ReadPLU(14);
+					Assert.Equal(new[] { 2.50m, 7.5m }, new[] { sugar.Price, sugar.QuantityInStock });
 				}
 				finally { Thread.CurrentThread.CurrentCulture = culture; }
 
