@@ -708,14 +708,14 @@ namespace EvraRia
    VersionRes version = ReadVersion();
    string serialNumber = ReadSerialNumber();
    // An unknown or short prefix gives UNKNOWN hardware and an empty model.
-   string fiscalNumber = serialNumber.Length >= 3 ? serialNumber.Substring(0, 3) : "";
+   string model = serialNumber.Length >= 3 ? serialNumber.Substring(0, 3) : "";
    return new DeviceInfoRes
    {
     Version = version == null ? null : version.Version,
     Build = version == null ? -1 : version.Build,
     SerialNumber = serialNumber,
-    Hardware = DeviceHardware.ContainsKey(fiscalNumber) ? DeviceHardware[fiscalNumber] : ECR_Hardware.UNKNOWN,
-    Model = DeviceModel.ContainsKey(fiscalNumber) ? DeviceModel[fiscalNumber] : "",
+    Hardware = DeviceHardware.ContainsKey(model) ? DeviceHardware[model] : ECR_Hardware.UNKNOWN,
+    Model = DeviceModel.ContainsKey(model) ? DeviceModel[model] : "",
    };
   }
 
@@ -727,14 +727,11 @@ namespace EvraRia
   /// <returns></returns>
   public PLURes ReadPLU(int PLUNumber)
   {
-   List<string> arr;
-   {
-    arr = new List<string>(SendCommandGetArray('/', String.Format("p/{0}", PLUNumber)));
-   }
+   List<string> arr = new List<string>(SendCommandGetArray('/', String.Format("p/{0}", PLUNumber)));
    // Field 3 of the reply is dropped before parsing, so the indices below are shifted down by one.
    arr.RemoveAt(3);
    int j = 0;
-   PLURes r = new PLURes
+   return new PLURes
     {
      Barcode = arr[j++].Trim(),
      Name = arr[j++].Trim(),
@@ -749,7 +746,6 @@ namespace EvraRia
      OptionQuantity = (OptionPLUQuantity)Int32.Parse(arr[j++]),
      Category = Int32.Parse(arr[j++])
     };
-   return r;
   }
 
    /// <summary>
@@ -787,10 +783,7 @@ namespace EvraRia
   /// <returns></returns>
   public DepartmentRes ReadDepartment(int DepNo)
   {
-   List<string> arr;
-   {
-     arr = new List<string>(SendCommandGetArray('/', String.Format("d/{0}", DepNo)));
-   }
+   List<string> arr = new List<string>(SendCommandGetArray('/', String.Format("d/{0}", DepNo)));
    // Field 10 of the reply is dropped. Positions 5 and 6 of the remaining list are never read.
    arr.RemoveAt(10); //no tax def.
    return new DepartmentRes
@@ -1397,9 +1390,9 @@ namespace EvraRia
    /// Repeat line between receipt numbers
    /// Page 64
    /// </summary>
-   public void PrintReceiptsFromSD(decimal reportNumbeer, decimal year, decimal recStartNum, decimal recEndNum)
+   public void PrintReceiptsFromSD(decimal reportNumber, decimal year, decimal recStartNum, decimal recEndNum)
    {
-    DirectCommand(String.Format("x/F/{0}/{1:0000}/{2:0000}/{3:0000}", year, reportNumbeer, recStartNum, recEndNum));
+    DirectCommand(String.Format("x/F/{0}/{1:0000}/{2:0000}/{3:0000}", year, reportNumber, recStartNum, recEndNum));
    }
 
   #endregion Last Receipt Copy
@@ -1754,7 +1747,7 @@ namespace EvraRia
     // Anything left in the input buffer is dropped before the final ACK so it is not read as the
     // next reply.
     DiscardInBuffer();
-    Write(new byte[] { 0x06 }, 0, 1);
+    Write(new byte[] { ACK }, 0, 1);
    }
   }
 
