@@ -95,8 +95,8 @@ namespace EJfman
                 portToolStripComboBox.Items.AddRange(list);
             }
 
-            object port = Program.ReadRegistry(Microsoft.Win32.Registry.CurrentUser, @"SOFTWARE\Normevio\ECR", "Port");
-            object speed = Program.ReadRegistry(Microsoft.Win32.Registry.CurrentUser, @"SOFTWARE\Normevio\ECR", "Speed");
+            object port = Program.ReadRegistry(Microsoft.Win32.Registry.CurrentUser, Program.reg_base, "Port");
+            object speed = Program.ReadRegistry(Microsoft.Win32.Registry.CurrentUser, Program.reg_base, "Speed");
 
             // Falls back to COM1 at 115200 when nothing is stored yet. A stored port that is not
             // in the list selects the first entry instead.
@@ -153,8 +153,8 @@ namespace EJfman
             // save to the registry
             try
             {
-                Program.WriteRegistry(Microsoft.Win32.Registry.CurrentUser, @"SOFTWARE\Normevio\ECR", "Port", (string)portToolStripComboBox.Text, Microsoft.Win32.RegistryValueKind.String);
-                Program.WriteRegistry(Microsoft.Win32.Registry.CurrentUser, @"SOFTWARE\Normevio\ECR", "Speed", (int)int.Parse(speedToolStripComboBox.Text), Microsoft.Win32.RegistryValueKind.DWord);
+                Program.WriteRegistry(Microsoft.Win32.Registry.CurrentUser, Program.reg_base, "Port", portToolStripComboBox.Text, Microsoft.Win32.RegistryValueKind.String);
+                Program.WriteRegistry(Microsoft.Win32.Registry.CurrentUser, Program.reg_base, "Speed", int.Parse(speedToolStripComboBox.Text), Microsoft.Win32.RegistryValueKind.DWord);
 
                 //Get Serial Number
                 Program.fp_serial = fp.GetFactoryNumber();
@@ -566,13 +566,13 @@ namespace EJfman
 
             // The first three characters of the factory number select the hardware entry. A number
             // shorter than three characters maps to the empty key and is reported as unrecognised.
-            string firmware = snum.Length >= 3 ? snum.Substring(0, 3) : "";
-            if (!Program.ECR_HardwareList.ContainsKey(firmware))
+            string model = snum.Length >= 3 ? snum.Substring(0, 3) : "";
+            if (!Program.ECR_HardwareList.ContainsKey(model))
             {
                 throw new Exception("ERROR: Unrecognized device");
             }
 
-            return Program.ECR_HardwareList[firmware];
+            return Program.ECR_HardwareList[model];
         }
 
         EFT_POSTerminal[] ReadTerminals(FP fp, int count)
@@ -787,7 +787,7 @@ namespace EJfman
 
                             using (FileStream fs = new FileStream(fr.saveFileDialog1.FileName, FileMode.Create, FileAccess.Write, FileShare.None))
                             {
-                                byte[] LF = new byte[2] { 0x0D, 0x0A };
+                                byte[] CRLF = new byte[2] { 0x0D, 0x0A };
                                 while (true)
                                 {
                                     Application.DoEvents();
@@ -799,7 +799,7 @@ namespace EJfman
                                     // The first byte of each reply is skipped, and each reply
                                     // becomes one CR LF-terminated line.
                                     fs.Write(data, 1, data.Length - 1);
-                                    fs.Write(LF, 0, LF.Length);
+                                    fs.Write(CRLF, 0, CRLF.Length);
                                 }
                             }
 
@@ -1113,7 +1113,7 @@ namespace EJfman
         void add_recent(string file)
         {
             ArrayList items = new ArrayList();
-            object fl = Program.ReadRegistry(Microsoft.Win32.Registry.CurrentUser, @"SOFTWARE\Normevio\ECR", "RecentFilesEFT");
+            object fl = Program.ReadRegistry(Microsoft.Win32.Registry.CurrentUser, Program.reg_base, Program.reg_recent);
             if (fl != null && fl.ToString().Length > 0)
             {
                 items.AddRange((string[])fl);
@@ -1140,7 +1140,7 @@ namespace EJfman
                     items.Add(file);
                 }
             }
-            Program.WriteRegistry(Microsoft.Win32.Registry.CurrentUser, @"SOFTWARE\Normevio\ECR", "RecentFilesEFT", (string[])items.ToArray(typeof(string)), Microsoft.Win32.RegistryValueKind.MultiString);
+            Program.WriteRegistry(Microsoft.Win32.Registry.CurrentUser, Program.reg_base, Program.reg_recent, (string[])items.ToArray(typeof(string)), Microsoft.Win32.RegistryValueKind.MultiString);
         }
 
         private void openToolStripButton_ButtonClick(object sender, EventArgs e)
@@ -1187,7 +1187,7 @@ namespace EJfman
                 }
                 status_msg(string.Format("Programming the row {0}", eft.Number));
                 Application.DoEvents();
-                string s = fp.SendCommandGetString("{0}", cmd);
+                fp.SendCommandGetString("{0}", cmd);
                 // Waits on the device after each row before the next ZP is sent.
                 fp.WaitIfBusy(20000, true);
             }
@@ -1197,10 +1197,9 @@ namespace EJfman
         {
             if (!string.IsNullOrEmpty(fieldValue))
             {
-                string s = fieldValue;
-                for (int i = 0; i < s.Length; i++)
+                for (int i = 0; i < fieldValue.Length; i++)
                 {
-                    if (!Char.IsDigit(s[i]))
+                    if (!Char.IsDigit(fieldValue[i]))
                     {
                         throw new Exception(string.Format("Invalid value of field '{0}' (row: {1})", fieldName, row));
                     }
@@ -1226,8 +1225,7 @@ namespace EJfman
                         // value is limited to digits by check_field further down.
                         for (int c = 0; c < 6; c++)
                         {
-                            string z = "/";
-                            z = ";";
+                            string z = ";";
                             string t = dataGridView1[c, r].FormattedValue.ToString();
                             if (t.Contains(z))
                             {
@@ -1300,7 +1298,7 @@ namespace EJfman
         private void openToolStripButton_DropDownOpening(object sender, EventArgs e)
         {
             openToolStripButton.DropDownItems.Clear();
-            object ofl = Program.ReadRegistry(Microsoft.Win32.Registry.CurrentUser, @"SOFTWARE\Normevio\ECR", "RecentFilesEFT");
+            object ofl = Program.ReadRegistry(Microsoft.Win32.Registry.CurrentUser, Program.reg_base, Program.reg_recent);
             if (ofl != null && ofl.ToString().Length > 0)
             {
                 int i = 1;
