@@ -190,8 +190,8 @@ namespace EFTPOS_Config {
 
 			RectangleF rectFSerie = new RectangleF(
 				e.RowBounds.Location.X,
-				e.RowBounds.Location.Y + ((float)e.RowBounds.Height - sizeSerie.Height) / 2f,
-				(float)(grid.RowHeadersWidth - 10),
+				e.RowBounds.Location.Y + (e.RowBounds.Height - sizeSerie.Height) / 2f,
+				grid.RowHeadersWidth - 10,
 				sizeSerie.Height
 			);
 
@@ -407,15 +407,15 @@ namespace EFTPOS_Config {
 
 			// '/' is rejected in any string field of a row; the first offending row stops the
 			// check with an exception.
-			char forbnid = '/';
+			char forbidden = '/';
 
 			for (int i = 0; i < rows.Count; i++) {
 				var row = rows[i].DataBoundItem as EFT_POSTerminal;
 				foreach (var prop in row.GetType().GetProperties()) {
 					if (prop.PropertyType == typeof(System.String)) {
 						var value = prop.GetValue(row, null);
-						if (value != null && ((string)value).Contains(forbnid)) {
-							throw new Exception(msg.msg_forbidden_char(forbnid, value, rows[i].Index + 1));
+						if (value != null && ((string)value).Contains(forbidden)) {
+							throw new Exception(msg.msg_forbidden_char(forbidden, value, rows[i].Index + 1));
 						}
 					}
 				}

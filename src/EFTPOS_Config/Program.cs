@@ -114,7 +114,7 @@ namespace EFTPOS_Config
 			var res = ReadRegistry(Registry.CurrentUser, reg_base, reg_recent);
 			// ReadRegistry returns "" rather than null for a missing value, so only a stored
 			// multi-string comes back here. Anything else gives null.
-			return (res != null) && (res is string[]) ? ((string[])res) : null;
+			return res as string[];
 		}
 
 		public static void WritePortAndSpeed(string port, int baudrate)

@@ -157,7 +157,7 @@ namespace EFTPOS_Config.Dialogs
 		public DialogResult ShowFormIO()
 		{
 			g_Error = null;
-			Form main = FormMain.frmMain as Form;
+			Form main = FormMain.frmMain;
 			FormProgressIO parent = new FormProgressIO(main);
 			parent.MdiParent = main.MdiParent;
 			parent.Show(main);
