@@ -75,7 +75,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void J1_StartShowsTenEmptyRowsThePortAndTheSpeed()
+		public void StartShowsTenEmptyRowsThePortAndTheSpeed()
 		{
 			using (var p = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(EJfman.FormMain).Assembly.Location + "\"") { UseShellExecute = false }))
 			{
@@ -106,7 +106,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void J2_ClearEmptiesEveryCell()
+		public void ClearEmptiesEveryCell()
 		{
 			Row(0, "A", middleware: true, acq: "12");
 			Grid["col_var", 0].Value = true;
@@ -115,7 +115,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void J3_OpenTextAndXmlAndAFailingFileJoinsTheRecentList()
+		public void OpenTextAndXmlAndAFailingFileJoinsTheRecentList()
 		{
 			Assert.Empty(UI.Answering(DialogResult.OK, () => UI.Call(form, "load_config", File("a.txt", "Shop\t10.0.0.1\t2000\ttrue\t11\tMK", "", "Two\t10.0.0.2\t2001\tfalse\t22\t"))));
 			Assert.Equal(new[] { "Shop", "Two" }, Names.Take(2));
@@ -133,7 +133,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void J4_RecentFilesDropDownLoadsOne()
+		public void RecentFilesDropDownLoadsOne()
 		{
 			var files = Enumerable.Range(1, 10).Select(i => File("f" + i + ".txt", "N" + i + "\t1\t1\tfalse\t1\t")).ToList();
 			foreach (var f in files) UI.Call(form, "load_config", f);
@@ -145,7 +145,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void J5_SaveWritesOnlyRowsWithPortIpAndName()
+		public void SaveWritesOnlyRowsWithPortIpAndName()
 		{
 			Row(0, "Full");
 			Row(1, "");
@@ -159,7 +159,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void J6_FromEcrFillsTheSlotCountOfTheModel()
+		public void FromEcrFillsTheSlotCountOfTheModel()
 		{
 			Slots("COM2", "1;Ten;10.0.0.1;4001;1;111", "10;Last;10.0.0.10;4010;2;222;333");
 			Assert.Empty(Click("downloadToolStripButton_Click"));
@@ -175,7 +175,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void J7_ToEcrProgramsTheRowsWithinTheSlotCount()
+		public void ToEcrProgramsTheRowsWithinTheSlotCount()
 		{
 			Combo("portToolStripComboBox").Text = "COM3";
 			for (int r = 0; r < 4; r++) Row(r, "Row" + r, "10" + r);
@@ -188,7 +188,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void J7_ChecksStopTheUploadBeforeAnythingIsSent()
+		public void ChecksStopTheUploadBeforeAnythingIsSent()
 		{
 			Slots("COM2", "1;Kept;1.1.1.1;1;0;1");
 			Func<string> upload = () => string.Join("|", Click("uploadToolStripButton_Click"));
@@ -238,7 +238,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void J8_MiddlewareUnlocksAcq()
+		public void MiddlewareUnlocksAcq()
 		{
 			Row(0, "Mid", "77");
 			var acq = Grid["col_acq", 0];
@@ -254,7 +254,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void J9_StatusLabelAsksExplorerToShowTheOpenedFile()
+		public void StatusLabelAsksExplorerToShowTheOpenedFile()
 		{
 			// A recording Explorer first on PATH: it appends its arguments to explorer.args.
 			string explorer = Path.Combine(dir, "explorer.exe"), record = explorer + ".args", path = Environment.GetEnvironmentVariable("PATH");

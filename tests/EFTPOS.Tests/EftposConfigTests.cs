@@ -82,7 +82,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E1_StartShowsPortSpeedVersionAndFiveEmptyRows()
+		public void StartShowsPortSpeedVersionAndFiveEmptyRows()
 		{
 			// Main as the README starts it: its window opens, and no error box.
 			using (var p = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(FormMain).Assembly.Location + "\"") { UseShellExecute = false }))
@@ -108,7 +108,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E2_ClearGoesBackToFiveEmptyRows()
+		public void ClearGoesBackToFiveEmptyRows()
 		{
 			Load(File("a.txt", "Shop\t10.0.0.1\t2000\ttrue\t111\tMK", "B\t10.0.0.2\t2001\tfalse\t222\t", "C\t1\t1\tfalse\t3\t", "D\t1\t1\tfalse\t4\t", "E\t1\t1\tfalse\t5\t", "F\t1\t1\tfalse\t6\t"));
 			Assert.Equal(6, Rows.Count);
@@ -118,7 +118,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E3_OpenTextAndXmlFilesAndRefuseOthers()
+		public void OpenTextAndXmlFilesAndRefuseOthers()
 		{
 			Assert.Empty(Load(File("list.txt", "A fourteen chr\t10.0.0.1\t2000\tTrue\t111\tMK", "", "B\t10.0.0.2\tx\tfalse\t222\t")));
 			Assert.Equal(new[] { "A fourteen ch", "B", "", "", "" }, Rows.Select(r => r.DisplayName));
@@ -142,7 +142,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E4_RecentFilesNewestFirstAtMostNineAndMissingOnesDropped()
+		public void RecentFilesNewestFirstAtMostNineAndMissingOnesDropped()
 		{
 			var files = Enumerable.Range(1, 11).Select(i => File("f" + i + ".txt", "N" + i + "\t1\t1\tfalse\t1\t")).ToList();
 			foreach (var f in files) Load(f);
@@ -161,7 +161,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E5_SaveWritesAllRowsThatOpenReadsBack()
+		public void SaveWritesAllRowsThatOpenReadsBack()
 		{
 			Load(File("in.txt", "Shop\t10.0.0.1\t2000\ttrue\t111\tMK"));
 			Rows[1].Middleware = true;
@@ -183,7 +183,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E6_FromEcrReadsTheSlotsAndStoresPortAndSpeed()
+		public void FromEcrReadsTheSlotsAndStoresPortAndSpeed()
 		{
 			ProgramSlots(Terminal(1, "First", var2: true), Terminal(2, "Second", middleware: true, acq: "042"), Terminal(5, "Fifth"));
 			Assert.Empty(Click("downloadToolStripButton_Click"));
@@ -198,7 +198,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E6_E7_E8_ShowAnErrorWithoutARegister()
+		public void FromToAndDeleteShowAnErrorWithoutARegister()
 		{
 			Port("COM9");
 			Assert.Single(Click("downloadToolStripButton_Click"));
@@ -208,7 +208,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E7_ToEcrProgramsTheSelectedRowsWithinTheSlotCount()
+		public void ToEcrProgramsTheSelectedRowsWithinTheSlotCount()
 		{
 			ProgramSlots(Terminal(2, "Old"), Terminal(5, "OldFive"));
 			Load(File("up.txt", "One\t10.0.0.1\t2001\ttrue\t111\t", "Two\t10.0.0.2\t2002\tfalse\t222\t", "Three\t1\t3\tfalse\t3\t",
@@ -229,7 +229,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E7_ToEcrRefusesBadRowsBeforeAnythingIsSent()
+		public void ToEcrRefusesBadRowsBeforeAnythingIsSent()
 		{
 			ProgramSlots(Terminal(1, "Kept"));
 			Load(File("bad.txt", "One/Two\t10.0.0.1\t2001\ttrue\t111\t"));
@@ -257,7 +257,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E7_CancelledConfirmationSendsNothing()
+		public void CancelledConfirmationSendsNothing()
 		{
 			ProgramSlots(Terminal(1, "Kept"));
 			Load(File("up.txt", "New\t10.0.0.1\t2001\ttrue\t111\t"));
@@ -267,7 +267,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E8_DeleteEftEmptiesEverySlotAndReadsTheListBack()
+		public void DeleteEftEmptiesEverySlotAndReadsTheListBack()
 		{
 			ProgramSlots(Terminal(1, "A"), Terminal(3, "C", middleware: true, acq: "111"));
 			Assert.Single(Click("deleteToolStripButton_Click"));
@@ -277,7 +277,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E9_MiddlewareUnlocksAcqAndBadValuesAreRefused()
+		public void MiddlewareUnlocksAcqAndBadValuesAreRefused()
 		{
 			var acq = Grid.Rows[0].Cells["col_acq"];
 			Assert.False(UI.Type(acq, "111"));
@@ -298,7 +298,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void E10_PortAndSpeedTypedInTheToolbarAreUsed()
+		public void PortAndSpeedTypedInTheToolbarAreUsed()
 		{
 			Port("COM3");
 			UI.Get<ToolStripComboBox>(form, "speedToolStripComboBox").Text = "fast";

@@ -62,7 +62,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void L1_ConnectBySerialAndTcpPingAndFindDevice()
+		public void ConnectBySerialAndTcpPingAndFindDevice()
 		{
 			using (ESD ecr = new ESD())
 			{
@@ -86,7 +86,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void L1_PingAndWaitOutlastASlowRegister()
+		public void PingAndWaitOutlastASlowRegister()
 		{
 			// Over serial (a pty linked to the register by socat), the port's own read timeout is a
 			// miss that the next try makes good, and the read timeout is restored.
@@ -111,7 +111,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void L1_TcpPasswordHandshake()
+		public void TcpPasswordHandshake()
 		{
 			using (var stub = new Stub(8132, "--password", "secret"))
 			{
@@ -130,7 +130,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void L2_IdentityClockAndLastZReport()
+		public void IdentityClockAndLastZReport()
 		{
 			using (var stub = new Stub(8133, "--serial", "CFV12345678"))
 			using (ESD ecr = Tcp(stub))
@@ -154,7 +154,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void L3_ItemsCustomersAndDepartmentsReadBack()
+		public void ItemsCustomersAndDepartmentsReadBack()
 		{
 			using (var stub = new Stub(8135))
 			using (ESD ecr = Tcp(stub))
@@ -187,7 +187,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void L4_ReceiptCommands()
+		public void ReceiptCommands()
 		{
 			using (var stub = new Stub(8136))
 			using (ESD ecr = Tcp(stub))
@@ -217,7 +217,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void L5_ReportCommands()
+		public void ReportCommands()
 		{
 			using (var stub = new Stub(8137))
 			using (ESD ecr = Tcp(stub))
@@ -250,7 +250,7 @@ namespace EFTPOS.Tests
 		}
 
 		[Fact]
-		public void L6_ErrorsBecomeESDException()
+		public void ErrorsBecomeESDException()
 		{
 			using (var stub = new Stub(8138))
 			using (ESD ecr = Tcp(stub))
